@@ -1,0 +1,115 @@
+using System;
+using System.Windows.Forms;
+using System.Net.Http;
+
+namespace MQTT
+{
+    public partial class ctlChannelAddress : UserControl
+    {
+        private MQTT myDriver;
+        public ctlChannelAddress()
+        {
+            InitializeComponent();
+        }
+
+        public ctlChannelAddress(MQTT m_Driver)
+        {
+            try
+            {
+                this.InitializeComponent();
+
+                this.myDriver = m_Driver;
+                this.txtClientId.Text = "your-client-id";
+                this.txtServerUrl.Text = "broker.mqttdashboard.com";
+                this.txtPort.Text = "1883";
+                this.txtKeepalive.Text = "15";
+                this.txtResposeTimout.Text = "120000";
+
+                txtUsername.Text = "your-username";
+                txtPassword.Text = "your-password";
+
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        private void btnApply_Click(object sender, EventArgs e)
+        {
+            try
+            {
+
+
+                // Field order must match ChannelAddress: server, port, user, password, keepalive,
+                // clean session, the fixed "True", then the timeout in milliseconds. The trailing
+                // '!' supplies the empty ninth part the getter needs.
+                this.myDriver.ChannelAddress = txtServerUrl.Text.Trim() + "!" + txtPort.Text.Trim() + "!" + txtUsername.Text.Trim() + "!" + txtPassword.Text.Trim() + "!" + txtKeepalive.Text.Trim() + "!" + cbxCleansession.Checked.ToString() + "!" + "True" + "!" + txtResposeTimout.Text.Trim() + "!";
+
+                // cơ chế kiểm tra 
+                try
+                {
+
+                    if (this.myDriver.Connect() == false)
+                    {
+                        return;
+                    }
+
+                    this.myDriver.Error = ATDriver_Server.ErrorCodes.Good;
+                }
+                catch (Exception ex)
+                {
+
+                }
+
+                // Closes the hosting container even when the connect step throws. Only a false
+                // return from Connect skips this.
+                this.Parent.Dispose();
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        private void ctlChannelAddress_Load(object sender, EventArgs e)
+        {
+            this.KeyPress += new KeyPressEventHandler(iCheckKey);
+            this.btnApply.KeyPress += new KeyPressEventHandler(iCheckKey);
+
+
+            // Load runs after the constructor and resets these boxes, so the timeout shows 120000
+            // instead of the designer's 20000. User name and password keep the constructor values.
+            this.txtClientId.Text = "your-client-id";
+            this.txtServerUrl.Text = "broker.mqttdashboard.com";
+            this.txtPort.Text = "1883";
+            this.txtKeepalive.Text = "15";
+            this.txtResposeTimout.Text = "120000";
+        }
+
+        // Check button enter => edit
+        private void iCheckKey(object sender, KeyPressEventArgs e)
+        {
+            try
+            {
+
+                if (e.KeyChar == 13) // nhan enter
+                {
+                    object sender1 = new object();
+                    EventArgs e1 = new EventArgs();
+                    this.btnApply_Click(sender1, e1);
+                }
+                // 27 is Escape, which closes the panel without applying.
+                if (e.KeyChar == 27)
+                {
+                    this.Parent.Dispose();
+                }
+            }
+            catch
+            {
+
+            }
+
+        }// iCheckKey
+    }
+}
