@@ -544,9 +544,6 @@ namespace MQTT
                     client = new MqttFactory().CreateManagedMqttClient();
                 }
 
-                await client.StartAsync(
-                    managedOptions);
-
                 // đăng ký binding topic
                 for (int i = 0; i < buf_message.Count; i++)
                 {
@@ -624,6 +621,10 @@ namespace MQTT
                     client.StartAsync(managedOptions);
                 });
                 #endregion
+
+                // Started after the handlers are set, so the first connection is not missed.
+                await client.StartAsync(
+                    managedOptions);
             }
             catch (Exception ex)
             {

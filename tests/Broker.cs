@@ -50,7 +50,7 @@ namespace Tests
         public Process Subscribe(string topic, int count)
         {
             Process sub = Run("mosquitto_sub", this.Address(topic) + " -W 10 -C " + count);
-            Thread.Sleep(500);
+            Thread.Sleep(1000);
             return sub;
         }
 

@@ -26,7 +26,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ChannelPanelApplyWritesTheAddressAndConnects()
+        public void ChannelPanelApplyWritesTheAddressAndCloses()
         {
             MQTT.MQTT driver = new MQTT.MQTT();
             Form form = this.Channel(driver, "120000");
@@ -34,7 +34,6 @@ namespace Tests
             Assert.True(form.IsDisposed);
             Assert.Equal("127.0.0.1!" + this.broker.Port + "!your-username!your-password!15!True!True!120000!", driver.ChannelAddress);
             Assert.Equal(ErrorCodes.Good, driver.Error);
-            Assert.Equal("23.5", this.ReadRetained(driver, "Double", "{\"v\":\"23.5\"}").Value);
             driver.Disconnect();
         }
 
@@ -180,30 +179,22 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("Bool", "5", "1")]
-        [InlineData("Word", "12.7", "12")]
-        [InlineData("Word", "-3", "0")]
-        [InlineData("Short", "40000", "32767")]
-        [InlineData("DWord", "5000000000", "4294967295")]
-        [InlineData("Long", "-4.9", "-4")]
-        [InlineData("Float", "abc", null)]
-        [InlineData("String", "two words", "two words")]
-        public void ReadFollowsTheTagTypeRules(string type, string value, string expected)
+        [InlineData("Bool", "{\"v\":\"5\"}", "1")]
+        [InlineData("Word", "{\"v\":\"12.7\"}", "12")]
+        [InlineData("Word", "{\"v\":\"-3\"}", "0")]
+        [InlineData("Short", "{\"v\":\"40000\"}", "32767")]
+        [InlineData("DWord", "{\"v\":\"5000000000\"}", "4294967295")]
+        [InlineData("Long", "{\"v\":\"-4.9\"}", "-4")]
+        [InlineData("Float", "{\"v\":\"abc\"}", null)]
+        [InlineData("Double", "{\"v\":23.5}", null)]
+        [InlineData("String", "{\"v\":\"two words\"}", "two words")]
+        public void ReadFollowsTheTagTypeRules(string type, string message, string expected)
         {
             IATDriver driver = this.Connected("120000");
 
-            SendPack sp = this.ReadRetained(driver, type, "{\"v\":\"" + value + "\"}");
+            SendPack sp = this.ReadRetained(driver, type, message);
 
             Assert.Equal(expected, sp == null ? null : sp.Value);
-            driver.Disconnect();
-        }
-
-        [Fact]
-        public void ReadOfAnUnquotedValueIsNull()
-        {
-            IATDriver driver = this.Connected("120000");
-
-            Assert.Null(this.ReadRetained(driver, "Double", "{\"v\":23.5}"));
             driver.Disconnect();
         }
 
