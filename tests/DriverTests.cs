@@ -156,13 +156,11 @@ namespace Tests
                 MQTT.MQTT driver = new MQTT.MQTT();
                 driver.ChannelAddress = "127.0.0.1!" + own.Port + "!u!p!15!True!True!120000!";
                 driver.Connect();
-                string topic = NewTopic();
-                driver.TagAddress = topic + ".0.False";
-                driver.TagType = "Short";
-                own.Publish(topic, "{\"v\":\"1\"}");
                 try
                 {
-                    Assert.Equal("1", Until(() => driver.Read(), sp => sp.Value != null, 10).Value);
+                    SendPack first = this.ReadRetained(driver, "Short", "{\"v\":\"1\"}", own);
+                    Assert.Equal("1", first.Value);
+                    string topic = first.TagAddress.Split('.')[0];
                     own.Stop();
                     Assert.Null(Until(() => driver.Read(), sp => sp == null, 10));
 
@@ -256,12 +254,12 @@ namespace Tests
 
         // Sets a new tag on its own topic, publishes a retained message there, and reads until
         // the message has come: a value, or null where it does not parse.
-        private SendPack ReadRetained(IATDriver driver, string type, string message)
+        private SendPack ReadRetained(IATDriver driver, string type, string message, Broker at = null)
         {
             string topic = NewTopic();
             driver.TagAddress = topic + ".0.False";
             driver.TagType = type;
-            this.broker.Publish(topic, message);
+            (at ?? this.broker).Publish(topic, message);
             return Until(() => driver.Read(), sp => sp == null || sp.Value != null, 10);
         }
 
