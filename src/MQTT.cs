@@ -115,11 +115,10 @@ namespace MQTT
         protected UserControl _ctlTagDesign;
         bool successConnect = false;
         bool bit_subcribe = true;
+        string tagname_sup = null;
         /// <summary>
-        /// These are static, so the last subscribed topic and the empty-buffer flag are shared by
-        /// every driver instance.
+        /// Static, so the empty-buffer flag is shared by every driver instance.
         /// </summary>
-        static string tagname_sup = null;
         static bool buf_messNone = false;
 
         private int time_out;
@@ -478,10 +477,14 @@ namespace MQTT
         /// <returns></returns>
         public bool Connect()
         {
-            // ConnectAsync is started without waiting for it, so this returns true before the
-            // broker connection exists. The outcome shows up later through status_connect and
-            // successConnect.
-            this.ConnectAsync();
+            // ConnectAsync is started without waiting for it. A setup error, such as a bad channel
+            // address, faults it before it returns, and Connect returns false. Otherwise this
+            // returns true before the broker connection exists, and the outcome shows up later
+            // through status_connect and successConnect.
+            if (this.ConnectAsync().IsFaulted)
+            {
+                return false;
+            }
             int i = 0;
 
             while (i < this._ChannelAddress.Length)
@@ -507,17 +510,15 @@ namespace MQTT
                 // client. The Client ID box on the panel is not used.
                 string clientId = Guid.NewGuid().ToString();
                 Console.WriteLine(clientId);
-                // Slots used: 0 server, 1 port, 2 user name, 3 password, 5 clean session as "True"
-                // or "False".
+                // Slots used: 0 server, 1 port, 2 user name, 3 password, 4 keep-alive in seconds,
+                // 5 clean session as "True" or "False".
                 string mqttURI = _ChannelAddress[0];
                 string mqttUser = _ChannelAddress[2];
                 string mqttPassword = _ChannelAddress[3];
                 bool clean = Convert.ToBoolean(_ChannelAddress[5]);
-                // Convert.ToInt16 caps the port at 32767. A larger value throws, and the catch
-                // below runs instead.
-                int mqttPort = Convert.ToInt16(_ChannelAddress[1]);
+                int mqttPort = Convert.ToInt32(_ChannelAddress[1]);
                 bool mqttSecure = false;
-                var keepaliveperiod = TimeSpan.FromSeconds(0);
+                var keepaliveperiod = TimeSpan.FromSeconds(Convert.ToInt32(_ChannelAddress[4]));
 
                 MqttClientOptionsBuilder messageBuilder = new MqttClientOptionsBuilder()
                    .WithClientId(clientId)
@@ -577,17 +578,21 @@ namespace MQTT
                     {
                         if (buf_message != null)
                         {
-                            for (int i = 0; i < buf_message.Count; i++)
+                            // Read adds to the list on the host thread, so both lock it.
+                            lock (buf_message)
                             {
-                                if (buf_message[i].Topic == value.Topic)
+                                for (int i = 0; i < buf_message.Count; i++)
                                 {
-                                    if (s1 != null)
+                                    if (buf_message[i].Topic == value.Topic)
                                     {
-                                        value.Payload = e.ApplicationMessage.Payload;
-                                        buf_message[i] = value;
-                                    }
+                                        if (s1 != null)
+                                        {
+                                            value.Payload = e.ApplicationMessage.Payload;
+                                            buf_message[i] = value;
+                                        }
 
-                                };
+                                    };
+                                }
                             }
                         }
                     }
@@ -628,7 +633,7 @@ namespace MQTT
             }
             catch (Exception ex)
             {
-                client.StartAsync(managedOptions);
+                throw;
             }
         }// ket noi mqtt
 
@@ -752,8 +757,8 @@ namespace MQTT
                         // Neu so sánh tên topic của lần đọc đầu tiên
                         if (bit_subcribe == true)
                         {
-                            // tagname_sup holds the last topic subscribed here. Consecutive reads
-                            // of tags that share a topic add it only once.
+                            // tagname_sup holds the last topic this driver subscribed here.
+                            // Consecutive reads of tags that share a topic add it only once.
                             if (tagname_sup != tmpTopic)
                             {
                                 CustomMqttApplicationMessage value = new CustomMqttApplicationMessage();
@@ -763,26 +768,29 @@ namespace MQTT
 
                                 // Bit kiểm tra tồn tại tên topic trong buf
                                
+                                countExit = 0;
                                 for (int i = 0; i < buf_message.Count; i++)
                                 {
                                     if (buf_message[i].Topic == tmpTopic)
                                     {
-                                        // countExit accumulates across calls and is never reset.
-                                        // The second time a topic is found already buffered,
-                                        // bit_subcribe turns false and no later read subscribes
-                                        // any topic. The entry below is still added.
+                                        // Nếu tồn tại tên topic
                                         countExit ++;
-                                        if (countExit >= 2)
-                                            // Nếu tồn tại tên topic
-                                            bit_subcribe = false;
                                     }
                                 }
-                                buf_message.Add(value);
+                                // A topic already in the buffer is neither added nor subscribed
+                                // again.
+                                if (countExit == 0)
+                                {
+                                    lock (buf_message)
+                                    {
+                                        buf_message.Add(value);
+                                    }
 
-                                client.SubscribeAsync(
-                                    new TopicFilterBuilder()
-                                   .WithTopic(tmpTopic).WithQualityOfServiceLevel((MQTTnet.Protocol.MqttQualityOfServiceLevel)value.QOS)
-                                   .Build());
+                                    client.SubscribeAsync(
+                                        new TopicFilterBuilder()
+                                       .WithTopic(tmpTopic).WithQualityOfServiceLevel((MQTTnet.Protocol.MqttQualityOfServiceLevel)value.QOS)
+                                       .Build());
+                                }
                                 tagname_sup = tmpTopic;
                             }
                         }

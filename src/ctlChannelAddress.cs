@@ -59,11 +59,11 @@ namespace MQTT
                 }
                 catch (Exception ex)
                 {
-
+                    return;
                 }
 
-                // Closes the hosting container even when the connect step throws. Only a false
-                // return from Connect skips this.
+                // Closes the hosting container once Connect has succeeded. A false return or an
+                // exception leaves the panel open.
                 this.Parent.Dispose();
             }
             catch (Exception ex)

@@ -7,9 +7,8 @@ using System.Threading;
 namespace Tests
 {
     /// <summary>
-    /// Debian's mosquitto on 127.0.0.1, on a free port below 32768 (the driver reads the port as
-    /// Int16); mosquitto_pub and mosquitto_sub send what comes from outside and see what the driver
-    /// publishes.
+    /// Debian's mosquitto on 127.0.0.1, on a free port; mosquitto_pub and mosquitto_sub send what
+    /// comes from outside and see what the driver publishes.
     /// </summary>
     public class Broker : IDisposable
     {

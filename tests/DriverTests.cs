@@ -37,6 +37,24 @@ namespace Tests
             driver.Disconnect();
         }
 
+        // A port that is not a number faults the setup, so Connect answers false and the panel
+        // stays open; a port above 32767 is used.
+        [Theory]
+        [InlineData("18S3", false)]
+        [InlineData("40000", true)]
+        public void ChannelPanelClosesOnlyWhenConnectSucceeds(string port, bool closed)
+        {
+            MQTT.MQTT driver = new MQTT.MQTT();
+            Form form = Show(driver.ctlChannelAddress);
+            Find(form, "txtServerUrl").Text = "127.0.0.1";
+            Find(form, "txtPort").Text = port;
+            ((Button)Find(form, "btnApply")).PerformClick();
+
+            Assert.Equal(closed, form.IsDisposed);
+            form.Dispose();
+            driver.Disconnect();
+        }
+
         [Theory]
         [InlineData('\r', true)]
         [InlineData('\x1b', false)]
@@ -88,6 +106,30 @@ namespace Tests
 
             Assert.Equal("23.5", this.ReadRetained(driver, "Double", "{\"v\":\"23.5\"}").Value);
             driver.Disconnect();
+        }
+
+        // Reads that alternate between topics add no second entry and leave later topics
+        // subscribed, and a second driver subscribes the topic the first subscribed last.
+        [Fact]
+        public void ReadSubscribesEachNewTopicOncePerDriver()
+        {
+            MQTT.MQTT first = (MQTT.MQTT)this.Connected("120000");
+            string a = this.ReadRetained(first, "Double", "{\"v\":\"1\"}").TagAddress;
+            string b = this.ReadRetained(first, "Double", "{\"v\":\"2\"}").TagAddress;
+            first.TagAddress = a;
+            first.Read();
+            first.TagAddress = b;
+            first.Read();
+            SendPack c = this.ReadRetained(first, "Double", "{\"v\":\"3\"}");
+            IATDriver second = this.Connected("120000");
+            second.TagAddress = c.TagAddress;
+            second.TagType = "Double";
+
+            Assert.Equal("3", c.Value);
+            Assert.Equal(3, first.buf_message.Count);
+            Assert.Equal("3", Until(() => second.Read(), sp => sp == null || sp.Value != null, 10).Value);
+            first.Disconnect();
+            second.Disconnect();
         }
 
         [Fact]
