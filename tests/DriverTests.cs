@@ -45,10 +45,7 @@ namespace Tests
         public void ChannelPanelClosesOnlyWhenConnectSucceeds(string port, bool closed)
         {
             MQTT.MQTT driver = new MQTT.MQTT();
-            Form form = Show(driver.ctlChannelAddress);
-            Find(form, "txtServerUrl").Text = "127.0.0.1";
-            Find(form, "txtPort").Text = port;
-            ((Button)Find(form, "btnApply")).PerformClick();
+            Form form = this.Channel(driver, "120000", port);
 
             Assert.Equal(closed, form.IsDisposed);
             form.Dispose();
@@ -283,12 +280,12 @@ namespace Tests
             return driver;
         }
 
-        // The channel panel, filled in for the test broker and applied.
-        private Form Channel(MQTT.MQTT driver, string timeout)
+        // The channel panel, filled in for the test broker (or another port) and applied.
+        private Form Channel(MQTT.MQTT driver, string timeout, string port = null)
         {
             Form form = Show(driver.ctlChannelAddress);
             Find(form, "txtServerUrl").Text = "127.0.0.1";
-            Find(form, "txtPort").Text = this.broker.Port.ToString();
+            Find(form, "txtPort").Text = port ?? this.broker.Port.ToString();
             Find(form, "txtResposeTimout").Text = timeout;
             ((Button)Find(form, "btnApply")).PerformClick();
             return form;
