@@ -115,17 +115,17 @@ namespace MQTT
         protected UserControl _ctlTagDesign;
         bool successConnect = false;
         bool bit_subcribe = true;
-        string tagname_sup = null;
+        string last_topic = null;
         /// <summary>
         /// Static, so the empty-buffer flag is shared by every driver instance.
         /// </summary>
         static bool buf_messNone = false;
 
         private int time_out;
-        private int countExit;
+        private int countExist;
         bool flagPublish = true;
-        DateTime newtime;
-        double test;
+        DateTime timePublish;
+        double countPublish;
         /// <summary>
         /// Khởi tạo Driver
         /// </summary>
@@ -520,17 +520,17 @@ namespace MQTT
                 bool mqttSecure = false;
                 var keepaliveperiod = TimeSpan.FromSeconds(Convert.ToInt32(_ChannelAddress[4]));
 
-                MqttClientOptionsBuilder messageBuilder = new MqttClientOptionsBuilder()
+                MqttClientOptionsBuilder optionsBuilder = new MqttClientOptionsBuilder()
                    .WithClientId(clientId)
                    .WithCredentials(mqttUser, mqttPassword)
                    .WithTcpServer(mqttURI, mqttPort)
                    .WithKeepAlivePeriod(keepaliveperiod)
                    .WithCleanSession(clean);
                 var options = mqttSecure
-                     ? messageBuilder
+                     ? optionsBuilder
                        .WithTls()
                        .Build()
-                     : messageBuilder
+                     : optionsBuilder
                        .Build();
 
                 // The managed client reconnects on its own, waiting 15 seconds between attempts.
@@ -560,7 +560,7 @@ namespace MQTT
                 {
                     // The decoded text is used only for the filter below. The raw payload bytes
                     // are what gets buffered.
-                    string s1 = System.Text.Encoding.UTF8.GetString(e.ApplicationMessage.Payload);
+                    string payloadText = System.Text.Encoding.UTF8.GetString(e.ApplicationMessage.Payload);
 
 
                     CustomMqttApplicationMessage value = new CustomMqttApplicationMessage();
@@ -574,7 +574,7 @@ namespace MQTT
                     // skipped and do not replace the last value received from the device. Every
                     // buffer entry with the matching topic is replaced, so several entries for one
                     // topic stay in step.
-                    if (!s1.Contains("{\"data\":"))
+                    if (!payloadText.Contains("{\"data\":"))
                     {
                         if (buf_message != null)
                         {
@@ -585,7 +585,7 @@ namespace MQTT
                                 {
                                     if (buf_message[i].Topic == value.Topic)
                                     {
-                                        if (s1 != null)
+                                        if (payloadText != null)
                                         {
                                             value.Payload = e.ApplicationMessage.Payload;
                                             buf_message[i] = value;
@@ -693,23 +693,23 @@ namespace MQTT
 
                 if (flagPublish)
                 {
-                    newtime = new DateTime();
-                    newtime = DateTime.Now;
+                    timePublish = new DateTime();
+                    timePublish = DateTime.Now;
                     flagPublish = false;
                 }
-                TimeSpan sub = DateTime.Now.Subtract(newtime);
+                TimeSpan elapsed = DateTime.Now.Subtract(timePublish);
                 // 300000 ms is five minutes. At that interval a counter is published to
                 // HMIBellafen with QoS 2, not retained. It cycles 1 to 101 because it is reset to
                 // 0 after passing 100. This runs before the connection check, so it is attempted
                 // while disconnected too. Setting flagPublish restarts the window on the next
                 // read.
-                if (sub.TotalMilliseconds >= 300000)
+                if (elapsed.TotalMilliseconds >= 300000)
                 {
-                    test +=1;
+                    countPublish +=1;
                     flagPublish = true;
-                    PublishAsync("HMIBellafen", test.ToString(), false, 2);
-                    if (test > 100)
-                        test = 0;
+                    PublishAsync("HMIBellafen", countPublish.ToString(), false, 2);
+                    if (countPublish > 100)
+                        countPublish = 0;
                 }
                     
                 // xử lý khi driver bị mất kết nối tới broker trả về giá trị null khi tất cả các tag trong project
@@ -757,9 +757,9 @@ namespace MQTT
                         // Neu so sánh tên topic của lần đọc đầu tiên
                         if (bit_subcribe == true)
                         {
-                            // tagname_sup holds the last topic this driver subscribed here.
+                            // last_topic holds the last topic this driver subscribed here.
                             // Consecutive reads of tags that share a topic add it only once.
-                            if (tagname_sup != tmpTopic)
+                            if (last_topic != tmpTopic)
                             {
                                 CustomMqttApplicationMessage value = new CustomMqttApplicationMessage();
                                 value.Topic = tmpTopic;
@@ -768,18 +768,18 @@ namespace MQTT
 
                                 // Bit kiểm tra tồn tại tên topic trong buf
                                
-                                countExit = 0;
+                                countExist = 0;
                                 for (int i = 0; i < buf_message.Count; i++)
                                 {
                                     if (buf_message[i].Topic == tmpTopic)
                                     {
                                         // Nếu tồn tại tên topic
-                                        countExit ++;
+                                        countExist ++;
                                     }
                                 }
                                 // A topic already in the buffer is neither added nor subscribed
                                 // again.
-                                if (countExit == 0)
+                                if (countExist == 0)
                                 {
                                     lock (buf_message)
                                     {
@@ -791,7 +791,7 @@ namespace MQTT
                                        .WithTopic(tmpTopic).WithQualityOfServiceLevel((MQTTnet.Protocol.MqttQualityOfServiceLevel)value.QOS)
                                        .Build());
                                 }
-                                tagname_sup = tmpTopic;
+                                last_topic = tmpTopic;
                             }
                         }
                     }
@@ -1018,9 +1018,9 @@ namespace MQTT
             try
             {
                 string DeviceID = sb.DeviceID;
-                // Same topic.qos.retain layout as in Read. pos is the QoS level for the publish.
+                // Same topic.qos.retain layout as in Read.
                 string tmpTopic = sb.TagAddress.Split('.')[0];
-                int pos = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
+                int qos = Convert.ToInt16(sb.TagAddress.Split('.')[1]);
                 bool retain = Convert.ToBoolean(sb.TagAddress.Split('.')[2]);
 
                 switch (sb.TagType)
@@ -1031,7 +1031,7 @@ namespace MQTT
                         // Only the exact text "0" or "1" is accepted, so "true" returns "Wrong".
                         if (sb.Value== "0" || sb.Value == "1")
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
@@ -1041,7 +1041,7 @@ namespace MQTT
                         // "Wrong" rather than being clamped as in Read.
                         if (ushort.TryParse(sb.Value, out ushort number))
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
@@ -1049,40 +1049,40 @@ namespace MQTT
                     case "Short":
                         if (short.TryParse(sb.Value, out short number1))
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
                     case "DWord":
                         if (uint.TryParse(sb.Value, out uint number2))
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
                     case "Long":
                         if (Int64.TryParse(sb.Value, out Int64 number3))
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
                     case "Float":
                         if (float.TryParse(sb.Value, out float number4))
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
                     case "Double":
                         if (Double.TryParse(sb.Value, out double number5))
                         {
-                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, pos);
+                            PublishAsync(tmpTopic, this.format_write(sb.Value), retain, qos);
                             return "Good";
                         }
                         return "Wrong";
                     case "String":
-                        PublishAsync(tmpTopic, format_writeString(sb.Value), retain, pos);
+                        PublishAsync(tmpTopic, format_writeString(sb.Value), retain, qos);
                         return "Good";
                     // Unknown tag types return "Good" without publishing anything.
                     default:

@@ -135,7 +135,7 @@ namespace Tests
             IATDriver driver = this.Connected("120000");
             driver.TagAddress = NewTopic() + ".0.False";
             driver.TagType = "Double";
-            typeof(MQTT.MQTT).GetField("newtime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(driver, DateTime.Now.AddMinutes(-6));
+            typeof(MQTT.MQTT).GetField("timePublish", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(driver, DateTime.Now.AddMinutes(-6));
             typeof(MQTT.MQTT).GetField("flagPublish", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(driver, false);
             var heartbeat = this.broker.Subscribe("HMIBellafen", 1);
 
