@@ -485,12 +485,6 @@ namespace MQTT
             {
                 return false;
             }
-            int i = 0;
-
-            while (i < this._ChannelAddress.Length)
-            {
-                i += 1;
-            }
             return true;
 
         }
@@ -693,7 +687,6 @@ namespace MQTT
 
                 if (flagPublish)
                 {
-                    timePublish = new DateTime();
                     timePublish = DateTime.Now;
                     flagPublish = false;
                 }

@@ -95,9 +95,7 @@ namespace MQTT
 
                 if (e.KeyChar == 13) // nhan enter
                 {
-                    object sender1 = new object();
-                    EventArgs e1 = new EventArgs();
-                    this.btnApply_Click(sender1, e1);
+                    this.btnApply_Click(sender, e);
                 }
                 // 27 is Escape, which closes the panel without applying.
                 if (e.KeyChar == 27)
