@@ -53,12 +53,12 @@ namespace MQTT
             try
             {
 
-                if (e.KeyChar == 13) // nhan enter
+                if (e.KeyChar == (char)Keys.Enter) // nhan enter
                 {
                     this.btnApply_Click(sender, e);
                 }
-                // 27 is Escape, which closes the panel without applying.
-                if (e.KeyChar == 27)
+                // Escape closes the panel without applying.
+                if (e.KeyChar == (char)Keys.Escape)
                 {
                     this.Parent.Dispose();
                 }
